@@ -167,9 +167,9 @@ namespace DefaultNamespace
 
 
             var levelId = god.CurrentLevelIndex;
-            GameManager.instance.GetManager<RentevikIntegrationManager>().LevelStart(levelId);
+            GameManager.instance.GetManager<AzurIntegrationManager>().LevelStart(levelId);
             var attemptCount = god.AttemptsCount;
-            GameManager.instance.GetManager<ExtendedRentevikIntegrationManager>().AttemptStart(attemptCount);
+            GameManager.instance.GetManager<ExtendedAzurIntegrationManager>().AttemptStart(attemptCount);
             if (attemptCount == 0)
             {
                 StartFly();
@@ -413,10 +413,10 @@ namespace DefaultNamespace
 
 
             var levelId = god.CurrentLevelIndex;
-            GameManager.instance.GetManager<RentevikIntegrationManager>().LevelComplete(levelId, god.SkinResourceIdent);
+            GameManager.instance.GetManager<AzurIntegrationManager>().LevelComplete(levelId, god.SkinResourceIdent);
 
             var attemptNumber = god.AttemptsCount;
-            GameManager.instance.GetManager<ExtendedRentevikIntegrationManager>()
+            GameManager.instance.GetManager<ExtendedAzurIntegrationManager>()
                 .AttemptComplete(attemptNumber, god.SkinResourceIdent);
 
             god.AttemptsCount += 1;
@@ -459,8 +459,8 @@ namespace DefaultNamespace
 
             var attemptNumber = god.AttemptsCount;
             var levelId = god.CurrentLevelIndex;
-            GameManager.instance.GetManager<RentevikIntegrationManager>().LevelFail(levelId, god.SkinResourceIdent);
-            GameManager.instance.GetManager<ExtendedRentevikIntegrationManager>()
+            GameManager.instance.GetManager<AzurIntegrationManager>().LevelFail(levelId, god.SkinResourceIdent);
+            GameManager.instance.GetManager<ExtendedAzurIntegrationManager>()
                 .AttemptFail(attemptNumber, god.SkinResourceIdent);
 
             god.AttemptsCount += 1;
@@ -629,13 +629,13 @@ namespace DefaultNamespace
                   TimeUtils.EpochNow) || !GameManager.instance.GetManager<AdsManager>().CanShowInterstitial())
             {
                 GameManager.instance.GetManager<AdsManager>().OnInterstitialShown.RemoveListener(OnInterstitialShown);
-                GameManager.instance.GetManager<RentevikIntegrationManager>().InterstitialNotAvailable();
+                GameManager.instance.GetManager<AzurIntegrationManager>().InterstitialNotAvailable();
                 RestartSceneForce();
             }
             else
             {
-                GameManager.instance.GetManager<RentevikIntegrationManager>().InterstitialAvailable();
-                GameManager.instance.GetManager<RentevikIntegrationManager>().InterstitialShow();
+                GameManager.instance.GetManager<AzurIntegrationManager>().InterstitialAvailable();
+                GameManager.instance.GetManager<AzurIntegrationManager>().InterstitialShow();
                 GameManager.instance.GetManager<AdsManager>().ShowInterstitial();
             }
         }
@@ -643,7 +643,7 @@ namespace DefaultNamespace
         private void OnInterstitialShown()
         {
             GameManager.instance.GetManager<AdsManager>().OnInterstitialShown.RemoveListener(OnInterstitialShown);
-            GameManager.instance.GetManager<RentevikIntegrationManager>().InterstitialShown();
+            GameManager.instance.GetManager<AzurIntegrationManager>().InterstitialShown();
             RestartSceneForce();
         }
 
@@ -707,7 +707,7 @@ namespace DefaultNamespace
 
         private void OnBannerShown()
         {
-            GameManager.instance.GetManager<RentevikIntegrationManager>().BannerShown();
+            GameManager.instance.GetManager<AzurIntegrationManager>().BannerShown();
         }
     }
 }

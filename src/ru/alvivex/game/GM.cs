@@ -26,6 +26,7 @@ namespace ru.alvivex.game
             AddManager<RewardedManager>();
             AddManager<ResultManager>();
             AddManager<ChinaPrivacyManager>();
+            AddManager<RemoteConfigManager>();
 		// Waits one frame before instantiation counts as finished.
 		yield return null;
         }

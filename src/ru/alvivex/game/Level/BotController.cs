@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ru.alvivex.game.Data;
 using UnityEngine;
-using UnityEngine.AI;
 
 namespace ru.alvivex.game.Level
 {

@@ -5,7 +5,6 @@ using ru.alvivex.core.UI;
 using ru.alvivex.core.UI.Windows;
 using ru.alvivex.core.Utils;
 using DefaultNamespace;
-using ru.alvivex.core.Data;
 using ru.alvivex.core.Data.Static.Chest;
 using TMPro;
 using UnityEngine;

@@ -1,12 +1,8 @@
 using DefaultNamespace;
 using DradeRex.Scripts.ru.alvivex.core.Managers;
 using ru.alvivex.core.Data.Static.Chest;
-using ru.alvivex.core.Debug;
 using ru.alvivex.core.Managers;
 using ru.alvivex.core.Sound;
-using ru.alvivex.core.UI.Controllers;
-using ru.alvivex.core.UI.Views.Chest;
-using ru.alvivex.core.UI.Views.Currency;
 using ru.alvivex.core.UI.Windows;
 using ru.alvivex.core.Utils;
 using UnityEngine.Events;

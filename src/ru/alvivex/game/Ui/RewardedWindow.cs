@@ -1,4 +1,3 @@
-using ru.alvivex.core.Debug;
 using ru.alvivex.core.UI.Windows;
 using ru.alvivex.core.Utils;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using ru.alvivex.core.UI.Windows;
 using ru.alvivex.core.Utils;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = System.Object;
 using ru.alvivex.core.Managers;

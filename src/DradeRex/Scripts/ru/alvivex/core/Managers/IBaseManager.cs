@@ -1,0 +1,6 @@
+namespace ru.alvivex.core.Managers
+{
+    public interface IBaseManager
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ru.alvivex.game.Data
+{
+    public class FloorColorConfig : ScriptableObject
+    {
+        public Color Color;
+    }
+}

@@ -1,0 +1,8 @@
+namespace ru.alvivex.game.Data
+{
+    public enum SkinType
+    {
+        Skin,
+        TextSkin
+    }
+}

@@ -1,0 +1,10 @@
+namespace ru.alvivex.game
+{
+    public struct UserAttributes
+    {
+    }
+
+    public struct AppAttributes
+    {
+    }
+}

@@ -1,0 +1,99 @@
+// Part of the Unity engine stand-in: PlayerPrefs kept in <persistentDataPath>/PlayerPrefs.json.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        private class Store
+        {
+            public Dictionary<string, int> Int { get; set; } = new Dictionary<string, int>();
+            public Dictionary<string, float> Float { get; set; } = new Dictionary<string, float>();
+            public Dictionary<string, string> String { get; set; } = new Dictionary<string, string>();
+        }
+
+        private static Store _store;
+
+        static PlayerPrefs()
+        {
+            StandIn.OnReset += () => _store = null;
+        }
+
+        private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+        private static Store Data
+        {
+            get
+            {
+                if (_store == null)
+                {
+                    try
+                    {
+                        _store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : null;
+                    }
+                    catch (JsonException)
+                    {
+                    }
+
+                    _store ??= new Store();
+                }
+
+                return _store;
+            }
+        }
+
+        public static int GetInt(string key, int defaultValue = 0) => Data.Int.TryGetValue(key, out var v) ? v : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => Data.Float.TryGetValue(key, out var v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Data.String.TryGetValue(key, out var v) ? v : defaultValue;
+        public static bool HasKey(string key) => Data.Int.ContainsKey(key) || Data.Float.ContainsKey(key) || Data.String.ContainsKey(key);
+
+        public static void SetInt(string key, int value)
+        {
+            Remove(key);
+            Data.Int[key] = value;
+            Save();
+        }
+
+        public static void SetFloat(string key, float value)
+        {
+            Remove(key);
+            Data.Float[key] = value;
+            Save();
+        }
+
+        public static void SetString(string key, string value)
+        {
+            Remove(key);
+            Data.String[key] = value;
+            Save();
+        }
+
+        public static void DeleteKey(string key)
+        {
+            Remove(key);
+            Save();
+        }
+
+        private static void Remove(string key)
+        {
+            Data.Int.Remove(key);
+            Data.Float.Remove(key);
+            Data.String.Remove(key);
+        }
+
+        public static void DeleteAll()
+        {
+            _store = new Store();
+            Save();
+        }
+
+        public static void Save()
+        {
+            var data = Data;
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(data, new JsonSerializerOptions { WriteIndented = true }));
+        }
+    }
+}
