@@ -19,8 +19,9 @@ namespace UnityEngine.Events
         protected void Remove(Delegate call) => _calls.RemoveAll(c => c.Equals(call));
         public void RemoveAllListeners() => _calls.Clear();
 
-        // Over a snapshot, so that listeners may add or remove listeners while it runs.
-        protected Delegate[] Calls() => _calls.ToArray();
+        // Over a snapshot, so that listeners may add or remove listeners while it runs; as in Unity, a
+        // listener whose target object is destroyed is skipped.
+        protected Delegate[] Calls() => _calls.FindAll(c => !(c.Target is UnityEngine.Object o) || o != null).ToArray();
     }
 
     [Serializable]
