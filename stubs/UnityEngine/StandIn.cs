@@ -118,6 +118,8 @@ namespace UnityEngine
                     sb.Append(" [input \"").Append(input.text).Append("\"]");
                 if (On<Toggle>(g) is { } toggle)
                     sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
+                if (On<Image>(g) is { sprite: not null } image)
+                    sb.Append(" <").Append(image.sprite.name).Append('>');
                 if (On<Button>(g) is { } button)
                     sb.Append(button.interactable ? " [button]" : " [button, not interactable]");
                 sb.Append('\n');
@@ -150,9 +152,14 @@ namespace UnityEngine
 
         private static T On<T>(GameObject g) where T : Behaviour => g.GetComponent<T>() is { on: true } c ? c : null;
 
-        // The first active object whose path ends with the dotted names.
+        // The first active object whose path ends with the dotted names; "path#N" takes the N-th one.
         private static GameObject Find(string path)
         {
+            var hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path[(hash + 1)..], out var n))
+                path = path[..hash];
+            else
+                n = 1;
             var names = path.Split('.');
             foreach (var g in Objects())
             {
@@ -160,7 +167,7 @@ namespace UnityEngine
                 var i = names.Length - 1;
                 for (; i >= 0 && t is not null && t.gameObject.name == names[i]; i--)
                     t = t.p;
-                if (i < 0)
+                if (i < 0 && --n == 0)
                     return g;
             }
 
