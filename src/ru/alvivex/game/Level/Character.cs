@@ -26,6 +26,9 @@ namespace ru.alvivex.game.Level
 
         private static readonly List<Character> Characters = new List<Character>();
         private static readonly int GroundMask = k.Layers.onlyIncluding(8);
+        // One death a frame: the next one is handled after this one's Destroy, so the scene sees the
+        // dead user as gone and never ends a match twice.
+        private static int _deathFrame = -1;
 
         public string Name;
         public ResourceStaticData SkinResourceStaticData;
@@ -105,19 +108,20 @@ namespace ru.alvivex.game.Level
             pos += (walk * Speed + _push + Vector3.up * _verticalSpeed) * deltaTime;
             var push = _push.magnitude;
             _push = push > PushDecay * deltaTime ? _push * ((push - PushDecay * deltaTime) / push) : Vector3.zero;
-            if (TakeBooster(_punchBooster, pos))
+            if (Moveable && TakeBooster(_punchBooster, pos))
             {
                 PunchBoost = true;
             }
 
-            if (TakeBooster(_jumpBooster, pos))
+            if (Moveable && TakeBooster(_jumpBooster, pos))
             {
                 JumpBoost = true;
             }
 
             transform.position = pos;
-            if (pos.y < DeathHeight)
+            if (pos.y < DeathHeight && _deathFrame != Time.frameCount)
             {
+                _deathFrame = Time.frameCount;
                 enabled = false;
                 OnDead.Invoke(this);
                 Destroy(gameObject);
