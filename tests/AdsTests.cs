@@ -21,28 +21,9 @@ namespace Tests
 
         private static SampleSceneManager Scene => Get<SampleSceneManager>();
 
-        private static Transform Find(string path) => GameObjectUtils.FindDescendentTransformByPathOnRootTransform(path);
-
         private static bool On(string path) => Find(path) is { } t && t.gameObject.activeInHierarchy;
 
         private static bool Interactable(string path) => Find(path).GetComponent<Button>().interactable;
-
-        private static string Output(Action act)
-        {
-            var old = Console.Out;
-            var sw = new StringWriter();
-            Console.SetOut(sw);
-            try
-            {
-                act();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
-
-            return sw.ToString();
-        }
 
         // Edits the saved profile, then reloads the scene so that the main menu is built from it.
         private static void Profile(int attempts, int rateUsShowTime = -1, uint registrationTime = 1000)
@@ -306,12 +287,7 @@ namespace Tests
             Profile(Params.MinAttemptsCountToShowOffer - 1, -2);
             StandIn.Click("MainMenuWindow.ContinueButton");
             StandIn.Run(3f);
-            foreach (var bot in SceneManager.GetActiveScene().GetRootGameObjects().Where(g => g.name == "BotCharacter" && g.activeSelf))
-            {
-                bot.transform.position = new Vector3(0, -5, 0);
-            }
-
-            StandIn.Run(0.5f);
+            Drown(Bots.ToArray());
             Assert.True(On("ResultWindow.Win"));
             Assert.InRange(God.RateUsShowTime - (long) TimeUtils.EpochNow, Params.RateUsDelay - 5, Params.RateUsDelay);
             StandIn.Click("RewardedPanel.NextLevelButton");

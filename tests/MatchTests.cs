@@ -17,11 +17,6 @@ namespace Tests
     {
         private static Character User => GameObject.Find("UserCharacter")?.GetComponent<Character>();
 
-        private static List<GameObject> Bots => SceneManager.GetActiveScene().GetRootGameObjects()
-            .Where(g => g.activeSelf && g.name == "BotCharacter").ToList();
-
-        private static Transform Find(string path) => GameObjectUtils.FindDescendentTransformByPathOnRootTransform(path);
-
         private static string CharactersCount => Find("GameMenu.CharactersCount").GetComponent<TextMeshProUGUI>().text;
 
         private static string LiveCamera => Camera.main.GetComponent<CinemachineBrain>().ActiveVirtualCamera.Name;
@@ -30,16 +25,6 @@ namespace Tests
         {
             StandIn.Click("ContinueButton");
             return RunToStart();
-        }
-
-        private static void Drown(params GameObject[] characters)
-        {
-            foreach (var character in characters)
-            {
-                character.transform.position = new Vector3(0, -2, 0);
-            }
-
-            StandIn.Run(0.2f);
         }
 
         // Runs until the countdown is over; gives the bots' difficulties.

@@ -17,22 +17,6 @@ namespace Tests
 {
     public class ServicesTests : Harness
     {
-        private static string Output(Action act)
-        {
-            var old = Console.Out;
-            var text = new StringWriter();
-            Console.SetOut(text);
-            try
-            {
-                act();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
-            return text.ToString();
-        }
-
         private static void InOrder(string text, params string[] lines)
         {
             var at = 0;

@@ -80,7 +80,7 @@ namespace UnityEngine
                 var own = new List<FieldInfo>();
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && Serializable(f.FieldType, false))
+                    if (Serialized(f))
                     {
                         own.Add(f);
                     }
@@ -91,6 +91,9 @@ namespace UnityEngine
 
             return FieldCache[type] = list;
         }
+
+        // Unity's rules: public or [SerializeField], not readonly or [NonSerialized], of a serializable type.
+        internal static bool Serialized(FieldInfo f) => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && Serializable(f.FieldType, false);
 
         private static Type ElementType(Type t)
         {

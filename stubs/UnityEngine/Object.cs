@@ -98,28 +98,11 @@ namespace UnityEngine
             return g;
         }
 
-        // Unity's rules: public or [SerializeField], not readonly or [NonSerialized], of a serializable type.
-        private static bool Serialized(FieldInfo f) => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && Serializable(f.FieldType, false);
-
-        private static bool Serializable(Type t, bool inList)
-        {
-            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
-                return true;
-            if (typeof(Delegate).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface)
-                return false;
-            var e = Element(t);
-            if (e != null)
-                return !inList && Serializable(e, true);
-            return !(t.Namespace ?? "").StartsWith("System") && t.IsDefined(typeof(SerializableAttribute), false);
-        }
-
-        private static Type Element(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-
         private static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
             for (var t = src.GetType(); t != null; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (Serialized(f))
+                    if (JsonUtility.Serialized(f))
                         f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
         }
 
