@@ -69,6 +69,11 @@ namespace com.iwolong.ads.unity
             Console.WriteLine("[Ads] banner " + pos);
         }
 
+        public static void hideBannerAd()
+        {
+            Console.WriteLine("[Ads] banner hidden");
+        }
+
         public static void fullRewardAd(string pos)
         {
             Console.WriteLine("[Ads] full-screen video " + pos);

@@ -44,10 +44,11 @@ namespace ru.alvivex.core.Managers.Ads
         }
 
         /// <summary>
-        /// The SDK bridge has no call that hides a banner.
+        /// WLSDKManager has no call that hides a banner, so this asks its native class directly.
         /// </summary>
         public void HideBanners()
         {
+            WLSDKManager.Instance.androidClass.CallStatic("hideBannerAd");
         }
 
         public bool CanShowInterstitial()

@@ -17,12 +17,6 @@ namespace ru.alvivex.core.Managers.Privacy
         public bool Accepted
         {
             get { return PlayerPrefs.GetInt(AcceptedKey, 0) == 1; }
-            set
-            {
-                PlayerPrefs.SetInt(AcceptedKey, value ? 1 : 0);
-                PlayerPrefs.Save();
-                OnChanged.Invoke();
-            }
         }
 
         /// <summary>
