@@ -303,5 +303,15 @@ namespace Tests
             StandIn.Run(0.5f);
             Assert.True(On("RateUsWindow") && !On("OfferWindow"));
         }
+
+        [Fact]
+        public void BackKeyQuitsThroughTheAdSdk()
+        {
+            Start();
+            StandIn.Press(KeyCode.Escape);
+            Assert.False(StandIn.Quit);
+            StandIn.Run(0.1f);
+            Assert.True(StandIn.Quit);
+        }
     }
 }
