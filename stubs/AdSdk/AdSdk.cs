@@ -74,11 +74,6 @@ namespace com.iwolong.ads.unity
             Console.WriteLine("[Ads] banner hidden");
         }
 
-        public static void fullRewardAd(string pos)
-        {
-            Console.WriteLine("[Ads] full-screen video " + pos);
-        }
-
         public static void showInterstitialAd(string pos)
         {
             Show("interstitial", pos, 1, "onAdSuccess", ref _interstitialReadyAt);

@@ -42,10 +42,6 @@ namespace Cinemachine
 
         public void ManualUpdate()
         {
-            if (!enabled)
-            {
-                return;
-            }
             CinemachineVirtualCamera best = null;
             foreach (var cam in StandIn.Active<CinemachineVirtualCamera>())
             {
@@ -53,10 +49,6 @@ namespace Cinemachine
                 {
                     best = cam;
                 }
-            }
-            if (best is not null)
-            {
-                best.PreviousStateIsValid = true;
             }
             if (best == _live)
             {

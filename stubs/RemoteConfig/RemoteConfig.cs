@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Unity.RemoteConfig
 {
-    public enum ConfigOrigin { Default, Cached, Remote }
+    public enum ConfigOrigin { Default, Remote }
 
     public struct ConfigResponse
     {
@@ -33,11 +33,6 @@ namespace Unity.RemoteConfig
         public int GetInt(string key, int defaultValue = 0) =>
             int.TryParse(GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out var r) ? r : defaultValue;
 
-        public float GetFloat(string key, float defaultValue = 0f) =>
-            float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out var r) ? r : defaultValue;
-
-        public bool GetBool(string key, bool defaultValue = false) =>
-            bool.TryParse(GetString(key, null), out var r) ? r : defaultValue;
     }
 
     public static class ConfigManager

@@ -20,7 +20,7 @@ public static class TalkingDataGA
 
     public static void OnEvent(string actionId, Dictionary<string, object> parameters)
     {
-        var values = (parameters ?? new Dictionary<string, object>())
+        var values = parameters
             .Select(p => p.Key + ": " + Convert.ToString(p.Value, CultureInfo.InvariantCulture));
         Console.WriteLine($"[TalkingData] event {actionId} {{{string.Join(", ", values)}}}");
     }

@@ -14,15 +14,9 @@ namespace UnityEngine
 
         public Transform transform => go.transform;
 
-        public override string name
-        {
-            get => go.name;
-            set => go.name = value;
-        }
+        public override string name => go.name;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-
-        public Component GetComponent(Type type) => go.GetComponent(type);
 
         public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
     }
@@ -58,10 +52,6 @@ namespace UnityEngine
                 StandIn.invokes.Add(new StandIn.Pending(this, methodName, Time.now + Math.Max(0, time)));
         }
 
-        public void CancelInvoke() => StandIn.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-
-        public void CancelInvoke(string methodName) => StandIn.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-
         public Coroutine StartCoroutine(IEnumerator routine) => StandIn.Begin(this, routine, null);
 
         public Coroutine StartCoroutine(string methodName)
@@ -71,10 +61,6 @@ namespace UnityEngine
             Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
             return null;
         }
-
-        public void StopCoroutine(string methodName) => StandIn.Stop(c => ReferenceEquals(c.owner, this) && c.name == methodName);
-
-        public void StopAllCoroutines() => StandIn.Stop(c => ReferenceEquals(c.owner, this));
     }
 
     public class Transform : Component
@@ -96,13 +82,7 @@ namespace UnityEngine
         // There is no rotation.
         public Vector3 forward => new Vector3(0, 0, 1);
 
-        public Vector3 up => new Vector3(0, 1, 0);
-
-        public Transform parent
-        {
-            get => p;
-            set => SetParent(value);
-        }
+        public Transform parent => p;
 
         public int childCount => kids.Count;
 

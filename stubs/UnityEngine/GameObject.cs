@@ -82,11 +82,11 @@ namespace UnityEngine
             var any = false;
             foreach (var c in components.ToArray())
             {
-                var m = c is MonoBehaviour ? StandIn.Method(c.GetType(), methodName, 1) ?? StandIn.Method(c.GetType(), methodName, 0) : null;
+                var m = c is MonoBehaviour ? StandIn.Method(c.GetType(), methodName, 1) : null;
                 if (m is null)
                     continue;
                 any = true;
-                StandIn.Call(c, m, m.GetParameters().Length == 1 ? new[] { value } : null);
+                StandIn.Call(c, m, new[] { value });
             }
 
             if (!any)

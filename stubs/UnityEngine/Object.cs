@@ -39,10 +39,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             var g = target as GameObject ?? (target as Component)?.gameObject;
-            if (g?.transform.p is not null)
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-            else if (g is not null)
-                g.keep = true;
+            g.keep = true;
         }
 
         // New instances (field initializers run), then the serialized fields copied, references inside the clone remapped.

@@ -10,7 +10,6 @@ namespace UnityEngine
         private class Store
         {
             public Dictionary<string, int> Int { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Float { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> String { get; set; } = new Dictionary<string, string>();
         }
 
@@ -45,21 +44,13 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Data.Int.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.Float.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.String.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data.Int.ContainsKey(key) || Data.Float.ContainsKey(key) || Data.String.ContainsKey(key);
+        public static bool HasKey(string key) => Data.Int.ContainsKey(key) || Data.String.ContainsKey(key);
 
         public static void SetInt(string key, int value)
         {
             Remove(key);
             Data.Int[key] = value;
-            Save();
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Remove(key);
-            Data.Float[key] = value;
             Save();
         }
 
@@ -70,23 +61,10 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
-            Save();
-        }
-
         private static void Remove(string key)
         {
             Data.Int.Remove(key);
-            Data.Float.Remove(key);
             Data.String.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            _store = new Store();
-            Save();
         }
 
         public static void Save()

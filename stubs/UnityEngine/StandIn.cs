@@ -276,22 +276,6 @@ namespace UnityEngine
                     x.components.ForEach(End);
                 }
             }
-            else if (o is Transform)
-            {
-                Debug.LogError("Can't destroy Transform component of '" + o.name + "'.");
-            }
-            else if (o is Component c)
-            {
-                Disable(c);
-                if (c.awoken)
-                    Fire(c, "OnDestroy");
-                c.go.components.Remove(c);
-                End(c);
-            }
-            else
-            {
-                o.destroyed = true;
-            }
         }
 
         private static void End(Component c)
@@ -399,7 +383,7 @@ namespace UnityEngine
                 return null;
             }
 
-            var co = new Coroutine { owner = owner, name = name };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -461,7 +445,6 @@ namespace UnityEngine
     {
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal MonoBehaviour owner;
-        internal string name;
         internal Coroutine wait;
         internal double wake;
         internal int frame;
@@ -492,8 +475,6 @@ namespace UnityEngine
         public static float fixedDeltaTime => 0.02f;
 
         public static float time => (float)now;
-
-        public static float unscaledTime => (float)real;
 
         public static float realtimeSinceStartup => (float)real;
 

@@ -14,7 +14,7 @@ namespace ru.alvivex.game.Level
         /// </summary>
         public void Stand()
         {
-            if (Grid != null && Grid.Destroying)
+            if (Grid.Destroying)
             {
                 Break();
             }

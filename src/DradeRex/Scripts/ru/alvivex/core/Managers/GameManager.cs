@@ -11,10 +11,7 @@ namespace ru.alvivex.core.Managers
 
         protected virtual void Start()
         {
-            if (instance == this)
-            {
-                StartCoroutine(Instantiate());
-            }
+            StartCoroutine(Instantiate());
         }
 
         protected virtual IEnumerator Instantiate()

@@ -14,10 +14,7 @@ namespace ru.alvivex.core.Sound
 
         private void Awake()
         {
-            if (!TryGetComponent(out _audioSource))
-            {
-                _audioSource = gameObject.AddComponent<AudioSource>();
-            }
+            _audioSource = GetComponent<AudioSource>();
         }
 
         public void PlaySoundUI(string soundName)

@@ -8,7 +8,6 @@ namespace ru.alvivex.core.Managers.Ads
 {
     public enum BannerPlacementType
     {
-        Top,
         Bottom
     }
 
@@ -75,7 +74,7 @@ namespace ru.alvivex.core.Managers.Ads
         private static bool IsReady(string method)
         {
             var sdk = WLSDKManager.Instance;
-            return sdk != null && sdk.androidClass != null && sdk.androidClass.CallStatic<bool>(method);
+            return sdk != null && sdk.androidClass.CallStatic<bool>(method);
         }
     }
 }

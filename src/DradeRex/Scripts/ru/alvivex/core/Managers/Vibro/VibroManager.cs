@@ -4,9 +4,7 @@ namespace ru.alvivex.core.Managers.Vibro
 {
     public enum VibroType
     {
-        Light,
-        Medium,
-        Heavy
+        Light
     }
 
     public class VibroManager : MonoBehaviour, IBaseManager

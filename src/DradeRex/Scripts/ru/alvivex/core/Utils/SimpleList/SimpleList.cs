@@ -11,14 +11,10 @@ namespace ru.alvivex.core.Utils.SimpleList
     public class SimpleList : MonoBehaviour
     {
         private readonly List<SimpleListItem> _items = new List<SimpleListItem>();
-        private IList _data;
-
         public IList Data
         {
-            get { return _data; }
             set
             {
-                _data = value;
                 foreach (var item in _items)
                 {
                     if (item != null)
@@ -29,10 +25,6 @@ namespace ru.alvivex.core.Utils.SimpleList
                 }
 
                 _items.Clear();
-                if (value == null)
-                {
-                    return;
-                }
 
                 var template = transform.GetChild(0);
                 for (var i = 0; i < value.Count; i++)

@@ -43,12 +43,7 @@ namespace ru.alvivex.core.Data.Static.Chest
 
         public string GetStringPrice()
         {
-            if (!string.IsNullOrEmpty(ProductId))
-            {
-                return StorePrice;
-            }
-
-            return string.Join(" ", Price.Select(price => price.StringAmount));
+            return StorePrice;
         }
     }
 }
