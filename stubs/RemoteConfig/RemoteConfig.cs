@@ -32,7 +32,6 @@ namespace Unity.RemoteConfig
 
         public int GetInt(string key, int defaultValue = 0) =>
             int.TryParse(GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out var r) ? r : defaultValue;
-
     }
 
     public static class ConfigManager

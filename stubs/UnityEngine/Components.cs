@@ -52,12 +52,12 @@ namespace UnityEngine
                 StandIn.invokes.Add(new StandIn.Pending(this, methodName, Time.now + Math.Max(0, time)));
         }
 
-        public Coroutine StartCoroutine(IEnumerator routine) => StandIn.Begin(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => StandIn.Begin(this, routine);
 
         public Coroutine StartCoroutine(string methodName)
         {
             if (StandIn.Method(GetType(), methodName, 0) is { } m)
-                return StandIn.Begin(this, StandIn.Call(this, m) as IEnumerator, methodName);
+                return StandIn.Begin(this, StandIn.Call(this, m) as IEnumerator);
             Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
             return null;
         }

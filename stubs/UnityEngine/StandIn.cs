@@ -195,7 +195,7 @@ namespace UnityEngine
                     {
                         c.started = true;
                         if (Fire(c, "Start") is IEnumerator e && c is MonoBehaviour mb)
-                            Begin(mb, e, null);
+                            Begin(mb, e);
                     }
                 }
             }
@@ -373,7 +373,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine Begin(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine Begin(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine is null)
                 return null;
