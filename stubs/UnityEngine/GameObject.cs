@@ -76,7 +76,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => StandIn.Objects().Find(g => g.name == name);
 
-        // Calls the method (with the value, or with no parameter) on every MonoBehaviour of the object, private ones too.
+        // Calls the one-parameter method with the value on every MonoBehaviour of the object, private ones too.
         public void SendMessage(string methodName, object value = null)
         {
             var any = false;

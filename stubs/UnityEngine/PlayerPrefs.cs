@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: PlayerPrefs kept in <persistentDataPath>/PlayerPrefs.json.
+// Part of the Unity engine stand-in: PlayerPrefs kept in <persistentDataPath>/PlayerPrefs.json, written by Save().
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -51,14 +51,12 @@ namespace UnityEngine
         {
             Remove(key);
             Data.Int[key] = value;
-            Save();
         }
 
         public static void SetString(string key, string value)
         {
             Remove(key);
             Data.String[key] = value;
-            Save();
         }
 
         private static void Remove(string key)
