@@ -79,11 +79,13 @@ namespace Tests
             Assert.Equal(0, God.CurrentLevelIndex);
             Assert.Equal("ObserverVirtualCamera", LiveCamera);
 
-            // The observer turns to the highest bot; the bar fills the first of five steps.
-            StandIn.Run(2.5f);
+            // A second after the death the observer turns to the highest bot; the bar fills the
+            // first of five steps.
+            StandIn.Run(1f);
             var follow = Find("ObserverVirtualCamera").GetComponent<CinemachineVirtualCamera>().Follow;
             Assert.Equal("BotCharacter", follow.name);
             Assert.Equal(Bots.Max(b => b.transform.position.y), follow.position.y, 1);
+            StandIn.Run(1.5f);
             var bar = Find("ResultWindow.ProgressContainer");
             Assert.Equal("1", bar.FindDescendentTransformByPath("CurrentLevel.Text").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("2", bar.FindDescendentTransformByPath("NextLevel.Text").GetComponent<TextMeshProUGUI>().text);

@@ -85,6 +85,11 @@ namespace Tests
             Assert.DoesNotContain("Locked", StandIn.Screen());
             Assert.DoesNotContain("UnlockRandomSkinButton", StandIn.Screen());
             Assert.Equal(0, God.GetResourceAmount("Skin5"));
+
+            // With every listed skin owned, the price is kept.
+            God.AddItemAmount(Res("Coins"), 100);
+            Assert.Null(Get<SkinManager>().UnlockRandomSkin(SkinType.Skin));
+            Assert.Equal(100, God.GetResourceAmount("Coins"));
         }
 
         [Fact]

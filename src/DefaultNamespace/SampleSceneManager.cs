@@ -120,6 +120,8 @@ namespace DefaultNamespace
         {
             GameManager.instance.GetManager<AdsManager>().HideBanners();
             GameManager.instance.GetManager<AdsManager>().OnBannerLoaded.RemoveListener(OnBannerShown);
+            GameManager.instance.GetManager<GameDynamicDataContainer>().God.UserNameChangedEvent -= OnGodUserNameChanged;
+            GameManager.instance.GetManager<GameDynamicDataContainer>().God.UserDataChangedEvent.RemoveListener(OnGodSkinChanged);
         }
 
         private void OnGodUserNameChanged(string newName)
@@ -325,7 +327,7 @@ namespace DefaultNamespace
             bot.GetComponent<Character>().SkinResourceStaticData = GetRandomSkinForBots();
             bot.GetComponent<Character>().OnDead.AddListener(OnBotDead);
             bot.GetComponent<Character>().Moveable = false;
-            bot.GetComponent<Character>().moveDirection = new Vector3(Random.Range(-1, 1), 0, Random.Range(-1, 1));
+            bot.GetComponent<Character>().moveDirection = new Vector3(Random.Range(-1, 2), 0, Random.Range(-1, 2));
             bot.GetComponent<BotController>().Difficult = GetBotDifficult();
             bot.SetActive(true);
             _bots.Add(bot);

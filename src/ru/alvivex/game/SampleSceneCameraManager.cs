@@ -169,12 +169,13 @@ namespace ru.alvivex.game
             DOTween.To(() => dolly.m_PathPosition, value => dolly.m_PathPosition = value, 1f, 6f)
                 .SetDelay(1f).SetEase(Ease.Linear);
 
-            // A MonoBehaviour callback runs by method name 6 s later; any other callback runs
-            // right away. Invoke by name works only for a parameterless method declared on that
-            // component, so lambdas and methods of other objects do not fit this path.
+            // A MonoBehaviour callback runs by method name 7 s later, when the dolly arrives; any
+            // other callback runs right away. Invoke by name works only for a parameterless method
+            // declared on that component, so lambdas and methods of other objects do not fit this
+            // path.
             if (callback.Target is MonoBehaviour)
             {
-                (callback.Target as MonoBehaviour).Invoke(callback.Method.Name, 6f); 
+                (callback.Target as MonoBehaviour).Invoke(callback.Method.Name, 7f); 
             }
             else
             {

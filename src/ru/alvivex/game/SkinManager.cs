@@ -116,15 +116,14 @@ namespace ru.alvivex.game
 
             if (SingletonBehaviour<GameManager>.instance.GetManager<ChestsManager>().CanOpenChest(chest, userData))
             {
-                // The chest is added before the check for unowned skins, so when every listed skin
-                // is already owned it is still added and null is returned.
-                SingletonBehaviour<GameManager>.instance.GetManager<ChestsManager>()
-                    .AddChestToUser(chest, userData);
                 var availableSkins = GetAvailableSkins(type).FindAll(data =>
                     userData.HasItem(data, 1u) == false);
 
+                // The price is paid only when an unowned skin is left to grant.
                 if (availableSkins.Count > 0)
                 {
+                    SingletonBehaviour<GameManager>.instance.GetManager<ChestsManager>()
+                        .AddChestToUser(chest, userData);
                     // Random.Range with int arguments excludes the upper bound, so the index stays
                     // within the list.
                     var randomSkin = availableSkins[UnityEngine.Random.Range(0, availableSkins.Count)];

@@ -56,9 +56,9 @@ namespace ru.alvivex.game.Level
             var moveDir = _nextTarget - pos;
             moveDir.y = 0;
             var currentDistance = moveDir.magnitude;
-            // The target is dropped once within 0.5 or at or beyond the seek radius. The bot stops
-            // for this step and searches again next step.
-            if (currentDistance > 0.5f && currentDistance < _maxSeekRadius)
+            // Without a target, or once within 0.5 or at or beyond the seek radius, the target is
+            // dropped. The bot stops for this step and searches again next step.
+            if (_nextTargetGameObject != null && currentDistance > 0.5f && currentDistance < _maxSeekRadius)
             {
                 moveDir.Normalize();
             }

@@ -72,6 +72,10 @@ namespace ru.alvivex.game.Ui
             SingletonBehaviour<GameManager>.instance.GetManager<GameDynamicDataContainer>().God.UserDataChangedEvent.RemoveListener(OnGodChanged);
             SingletonBehaviour<GameManager>.instance.GetManager<ShopManager>().OnBuyCompleted.RemoveListener(OnNoAdsBuyCompleted);
             SingletonBehaviour<GameManager>.instance.GetManager<ShopManager>().OnBuyFailed.RemoveListener(OnNoAdsBuyFailed);
+            SingletonBehaviour<GameManager>.instance.GetManager<RewardedManager>().OnRewardedShown.RemoveListener(OnPunchBoosterRewardedShown);
+            SingletonBehaviour<GameManager>.instance.GetManager<RewardedManager>().OnRewardedFailed.RemoveListener(OnPunchBoosterRewardedFailed);
+            SingletonBehaviour<GameManager>.instance.GetManager<RewardedManager>().OnRewardedShown.RemoveListener(OnJumpBoosterRewardedShown);
+            SingletonBehaviour<GameManager>.instance.GetManager<RewardedManager>().OnRewardedFailed.RemoveListener(OnJumpBoosterRewardedFailed);
         }
 
         private void OnGodChanged()

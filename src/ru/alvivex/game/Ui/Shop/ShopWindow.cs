@@ -49,6 +49,7 @@ namespace ru.alvivex.game.Ui.Shop
 
         protected override void Destroy()
         {
+            SingletonBehaviour<GameManager>.instance.GetManager<GameDynamicDataContainer>().God.UserDataChangedEvent.RemoveListener(OnGodChanged);
         }
 
         private void UpdateFreeMoneyButton()
