@@ -31,10 +31,14 @@ namespace ru.alvivex.game
            {
                SingletonBehaviour<GameManager>.instance.GetManager<GameStaticDataContainer>().GameParams
                    .MinAttemptsCountToShowAds =
-                   ConfigManager.appConfig.GetInt("MinAttemptsCountToShowAds_android", SingletonBehaviour<GameManager>.instance.GetManager<GameStaticDataContainer>().GameParams.MinAttemptsCountToShowAds);
+                   ConfigManager.appConfig.GetInt("MinAttemptsCountToShowAds_android",
+                       SingletonBehaviour<GameManager>.instance.GetManager<GameStaticDataContainer>().GameParams
+                           .MinAttemptsCountToShowAds);
                SingletonBehaviour<GameManager>.instance.GetManager<GameStaticDataContainer>().GameParams
                    .MinAttemptsCountToShowOffer =
-                   ConfigManager.appConfig.GetInt("MinAttemptsCountToShowOffer", SingletonBehaviour<GameManager>.instance.GetManager<GameStaticDataContainer>().GameParams.MinAttemptsCountToShowOffer);
+                   ConfigManager.appConfig.GetInt("MinAttemptsCountToShowOffer",
+                       SingletonBehaviour<GameManager>.instance.GetManager<GameStaticDataContainer>().GameParams
+                           .MinAttemptsCountToShowOffer);
                UpdateSkinsFilterByAttemptsCount();
            }
         }
